@@ -128,6 +128,10 @@ public class MusicManager : BaseBehavior {
 		}
 	}
 	
+	public void PlayTrack(string name) {
+		PlayTrack(name, 0);
+	}
+	
 	public void PlayTrack(string name, float delay) {	
 		MusicTrack t = GetTrackByName (name);
 		if (t != null) {
