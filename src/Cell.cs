@@ -73,5 +73,6 @@ public class Cell : BaseBehavior {
 
     void OnRightClick()
     {
+        board.ClearSelection();
     }
 }

@@ -25,10 +25,11 @@ public class TextureOverlayZone : BaseBehavior {
 				pix[i].a = currentAlpha;
 			}
 			overlayTexture.SetPixels(pix);
+			overlayTexture.Apply();
 		}
 	}
 	
-	void OnGui () {
+	void OnGUI () {
 		Rect coords = new Rect(-20, -20, Screen.width+40, Screen.height+40);
 		GUI.depth = -1000;
 		GUI.DrawTextureWithTexCoords(coords, overlayTexture, coordinates);
@@ -37,12 +38,14 @@ public class TextureOverlayZone : BaseBehavior {
 	protected void OnTriggerEnter (Collider other) {
 		TextureOverlayZoneTrigger o = other.gameObject.GetComponentInChildren<TextureOverlayZoneTrigger>();
 		if (o != null) {
+			targetAlpha = 1.0f;
 		}
 	}
 	
 	protected void OnTriggerExit (Collider other) {
 		TextureOverlayZoneTrigger o = other.gameObject.GetComponentInChildren<TextureOverlayZoneTrigger>();
 		if (o != null) {
+			targetAlpha = 0.0f;
 		}
 	}
 }
