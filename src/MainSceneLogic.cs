@@ -179,7 +179,7 @@ public class MainSceneLogic : BaseSceneLogic {
 			board.IsActive = true;
 			board.LoadPuzzle(currentPuzzle);
 			picker.CurrentPuzzle = currentPuzzle;
-			puzzleNumber.GetComponent<TextMesh>().text = string.Format("Challenge {0} of 20", 1);
+			puzzleNumber.GetComponent<TextMesh>().text = string.Format("Challenge {0} of 20", currentPuzzle);
 			puzzleNumber.targetVisibility = 1.0f;
 			break;
 		case SceneState.Ending:

@@ -148,8 +148,10 @@ public class GameTests {
 		Assert.Equal("Challenge 1 of 20", Game.Text("PuzzleNumber"));
 		Game.Do("key Keypad0", "wait 4");
 		Assert.Equal("Challenge 2 of 20", Game.Text("PuzzleNumber"));
-		Game.Do("key KeypadMultiply", "wait 1");
+		Game.Do("key KeypadMultiply", "wait 7");
 		Assert.Equal(MainSceneLogic.SceneState.Ending, Game.Logic.CurrentState);
+		Game.Do("set SceneLogic MainSceneLogic CurrentState Puzzle", "wait 4");
+		Assert.Equal("Challenge 2 of 20", Game.Text("PuzzleNumber"));
 	}
 
 	[Fact]
