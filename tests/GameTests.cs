@@ -45,6 +45,9 @@ public class GameTests {
 		Game.Do("wait 3");
 		Assert.Equal("Title", Application.loadedLevelName);
 		Assert.True(GameObject.Find("AppLogic") == app);
+		app.SetActive(false);
+		Assert.Null(GameObject.Find("AppLogic"));
+		app.SetActive(true);
 		Assert.Equal(1, Game.Visibility("Title"));
 		Assert.Equal(1, Game.Visibility("GameCredits"));
 		Assert.Equal(1, Game.Visibility("SampleCredits"));
