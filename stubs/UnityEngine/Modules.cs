@@ -12,7 +12,6 @@ public static class Time {
 	public static float deltaTime { get; internal set; }
 	public static float fixedDeltaTime { get { return 0.02f; } }
 	public static float timeScale = 1;
-	public static float time { get { return (float)Engine.time; } }
 }
 
 public sealed class WaitForSeconds {

@@ -37,7 +37,6 @@ public sealed class GameObject : Object {
 		transform = AddComponent<Transform>();
 	}
 
-	public GameObject gameObject { get { return this; } }
 	public Renderer renderer { get { return GetComponent<Renderer>(); } }
 	public bool activeInHierarchy { get { return activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 	public void SetActive(bool value) { activeSelf = value; }
