@@ -100,7 +100,7 @@ public class RuleTests {
 		music.CrossFadeTo("A", 1, 0);
 		Assert.True(music.currentSource == Scene.Channel(0));
 		Assert.False(Scene.Channel(1).isPlaying);
-		Scene.Wait(0.5f);
+		Player.Wait(0.5f);
 		Assert.InRange(Scene.Channel(0).volume, 0.45f, 0.55f);
 	}
 }

@@ -16,28 +16,18 @@ public class Recorder : BaseBehavior {
 
 // Builds objects the way a scene holds them.
 static class Scene {
-	public static GameObject Object(string name, GameObject parent = null) {
-		GameObject go = new GameObject(name);
-		if (parent != null) go.transform.parent = parent.transform;
-		return go;
-	}
-
-	public static AudioClip Clip(string name) { return AudioClip.Create(name, 44100, 1, 44100, false); }
-
-	public static void Wait(float seconds) { Player.Wait(seconds); }
-
 	public static MusicManager Music() {
 		Engine.Reset();
 		MusicManager music = null;
 		Engine.Build(() => {
-			GameObject go = Object("Music");
+			GameObject go = Scenes.Make("Music");
 			music = go.AddComponent<MusicManager>();
 			music.tracks = new List<MusicManager.MusicTrack> {
-				new MusicManager.MusicTrack { name = "A", clip = Clip("A") },
-				new MusicManager.MusicTrack { name = "B", clip = Clip("B") },
+				new MusicManager.MusicTrack { name = "A", clip = Scenes.Clip("A", 1) },
+				new MusicManager.MusicTrack { name = "B", clip = Scenes.Clip("B", 1) },
 			};
-			Object("MusicChannel0", go).AddComponent<AudioSource>();
-			Object("MusicChannel1", go).AddComponent<AudioSource>();
+			Scenes.Make("MusicChannel0", go).AddComponent<AudioSource>();
+			Scenes.Make("MusicChannel1", go).AddComponent<AudioSource>();
 		});
 		return music;
 	}
@@ -58,22 +48,22 @@ public class ToolkitTests {
 		music.Play();
 		music.StopAndFadeIn("B", 1, 0);
 		Assert.Equal(0, Scene.Channel(0).volume);
-		Scene.Wait(0.5f);
+		Player.Wait(0.5f);
 		Assert.InRange(Scene.Channel(0).volume, 0.45f, 0.55f);
-		Scene.Wait(1);
+		Player.Wait(1);
 		music.CrossFadeTo("A", 1, 0);
-		Scene.Wait(0.5f);
+		Player.Wait(0.5f);
 		Assert.InRange(Scene.Channel(0).volume, 0.45f, 0.55f);
 		Assert.InRange(Scene.Channel(1).volume, 0.45f, 0.55f);
 		Assert.Equal("A", music.currentTrackName);
-		Scene.Wait(0.6f);
+		Player.Wait(0.6f);
 		Assert.False(Scene.Channel(0).isPlaying);
 		Assert.True(Scene.Channel(1).isPlaying);
 		music.masterVolume = 0.3f;
-		Scene.Wait(0.1f);
+		Player.Wait(0.1f);
 		Assert.Equal(0.3f, Scene.Channel(1).volume);
 		music.FadeOut(1);
-		Scene.Wait(1.1f);
+		Player.Wait(1.1f);
 		Assert.False(Scene.Channel(1).isPlaying);
 		Assert.Equal(string.Empty, music.currentTrackName);
 		music.PlayTrack("B", 0.5f);
@@ -87,15 +77,15 @@ public class ToolkitTests {
 		AudioClipManager sounds = null;
 		Camera camera = null;
 		Engine.Build(() => {
-			sounds = Scene.Object("Sounds").AddComponent<AudioClipManager>();
+			sounds = Scenes.Make("Sounds").AddComponent<AudioClipManager>();
 			var entry = (AudioClipManager.AudioClipCatalogEntry)System.Activator.CreateInstance(typeof(AudioClipManager.AudioClipCatalogEntry), true);
 			entry.name = "Ding";
-			entry.clip = Scene.Clip("Ding");
+			entry.clip = Scenes.Clip("Ding", 1);
 			entry.volume = 0.5f;
 			entry.playAtCamera = entry.attachToCamera = false;
 			entry.location = new Vector3(1, 2, 3);
 			sounds.catalog = new List<AudioClipManager.AudioClipCatalogEntry> { entry };
-			camera = Scene.Object("Main Camera").AddComponent<Camera>();
+			camera = Scenes.Make("Main Camera").AddComponent<Camera>();
 		});
 		AudioSource ding = sounds.Play("Ding");
 		Assert.Equal(0.5f, ding.volume);
@@ -104,9 +94,9 @@ public class ToolkitTests {
 		AudioSource fast = sounds.Play("Ding", 0.8f, 2f, Vector3.zero, true);
 		Assert.Equal(0.8f, fast.volume);
 		Assert.True(fast.transform.parent == camera.transform);
-		Scene.Wait(0.4f);
+		Player.Wait(0.4f);
 		Assert.True(fast);
-		Scene.Wait(0.2f);
+		Player.Wait(0.2f);
 		Assert.False(fast);
 		Assert.True(ding);
 		StringWriter log = new StringWriter();
@@ -122,7 +112,7 @@ public class ToolkitTests {
 		AnimationManager manager = null;
 		Recorder recorder = null;
 		Engine.Build(() => {
-			GameObject go = Scene.Object("Hero");
+			GameObject go = Scenes.Make("Hero");
 			animator = go.AddComponent<Animator>();
 			animator.SetState(1, "Calm", "");
 			manager = go.AddComponent<AnimationManager>();
@@ -145,7 +135,7 @@ public class ToolkitTests {
 		manager.TriggerAnimation("Jump");
 		Engine.Step();
 		Assert.True(animator.GetBool("Jump"));
-		Scene.Wait(0.05f);
+		Player.Wait(0.05f);
 		Assert.False(animator.GetBool("Jump"));
 		manager.SetFlag("Run");
 		manager.SetFlagTo("Hide", true);
@@ -156,7 +146,7 @@ public class ToolkitTests {
 		manager.BumpValue("Speed", 0.5f, 1);
 		Assert.Equal(3, animator.GetFloat("Speed"));
 		manager.SetValue("Speed", 5);
-		Scene.Wait(0.6f);
+		Player.Wait(0.6f);
 		Assert.Equal(4, animator.GetFloat("Speed"));
 		manager.DisableAnimation();
 		Assert.False(animator.enabled);
@@ -185,10 +175,10 @@ public class ToolkitTests {
 		AppLogic app = null;
 		FlexibleTime child = null;
 		Engine.Build(() => {
-			app = Scene.Object("AppLogic").AddComponent<AppLogic>();
-			GameObject parent = Scene.Object("Parent");
+			app = Scenes.Make("AppLogic").AddComponent<AppLogic>();
+			GameObject parent = Scenes.Make("Parent");
 			parent.AddComponent<FlexibleTime>().localTimeScale = 0.5f;
-			child = Scene.Object("Child", parent).AddComponent<FlexibleTime>();
+			child = Scenes.Make("Child", parent).AddComponent<FlexibleTime>();
 			child.localTimeScale = 0.5f;
 		});
 		Engine.Step();
@@ -204,7 +194,7 @@ public class ToolkitTests {
 		Engine.Reset();
 		BehaviorList<Recorder> list = new BehaviorList<Recorder>();
 		Engine.Build(() => {
-			foreach (string name in new[] { "a", "b", "c" }) list.Add(Scene.Object(name).AddComponent<Recorder>());
+			foreach (string name in new[] { "a", "b", "c" }) list.Add(Scenes.Make(name).AddComponent<Recorder>());
 		});
 		Recorder a = list[0], b = list[1], c = list[2];
 		list.SendMessageToEach("OnPing", 1);
@@ -223,24 +213,24 @@ public class ToolkitTests {
 		Engine.Reset();
 		GameObject visitor = null;
 		Engine.Build(() => {
-			GameObject zone = Scene.Object("Zone");
+			GameObject zone = Scenes.Make("Zone");
 			zone.AddComponent<Collider>().isTrigger = true;
 			TextureOverlayZone overlay = zone.AddComponent<TextureOverlayZone>();
 			overlay.overlayTexture = new Texture2D(2, 2);
 			overlay.fadeDuration = 0.5f;
-			visitor = Scene.Object("Visitor");
+			visitor = Scenes.Make("Visitor");
 			visitor.AddComponent<Collider>();
 			visitor.AddComponent<TextureOverlayZoneTrigger>();
 		});
-		Scene.Wait(1);
+		Player.Wait(1);
 		Assert.Equal(1, GUI.drawn[0].a);
 		visitor.transform.position = new Vector3(5, 0, 0);
-		Scene.Wait(1);
+		Player.Wait(1);
 		Assert.Equal(0, GUI.drawn[0].a);
 		visitor.transform.position = new Vector3(0.5f, 0, 0);
-		Scene.Wait(0.25f);
+		Player.Wait(0.25f);
 		Assert.InRange(GUI.drawn[0].a, 0.4f, 0.6f);
-		Scene.Wait(0.5f);
+		Player.Wait(0.5f);
 		Assert.Equal(1, GUI.drawn[0].a);
 		Assert.Equal(-1000, GUI.depth);
 	}

@@ -16,13 +16,13 @@ public static class Scenes {
 		Engine.scenes["Title"] = BuildTitle;
 	}
 
-	static GameObject Make(string name, GameObject parent = null) {
+	public static GameObject Make(string name, GameObject parent = null) {
 		GameObject go = new GameObject(name);
 		if (parent != null) go.transform.parent = parent.transform;
 		return go;
 	}
 
-	static AudioClip Clip(string name, float seconds) { return AudioClip.Create(name, (int)(seconds * 44100), 1, 44100, false); }
+	public static AudioClip Clip(string name, float seconds) { return AudioClip.Create(name, (int)(seconds * 44100), 1, 44100, false); }
 
 	static Material Blank(string name) { return new Material { name = name }; }
 
