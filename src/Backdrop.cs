@@ -136,8 +136,9 @@ public class Backdrop : BaseBehavior {
 	}
 	
 	public void SwitchTo(string lookName) {
-		// A request made while a switch is running is ignored, not queued.
-		if (locked) { return; }
+		// A request made while a switch is running is ignored, not queued, as is one for a name
+		// that matches no look.
+		if (locked || GetLookByName(lookName) == null) { return; }
 
 		StartCoroutine (SwitchWorker(lookName));
 	}

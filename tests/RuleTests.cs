@@ -92,6 +92,8 @@ public class RuleTests {
 		Assert.True(backdrop.IsLocked);
 		Game.Do("wait 3");
 		Assert.Contains("\"dusk\"", Game.Text("PhotoCredit"));
+		backdrop.SwitchTo("nope");
+		Assert.False(backdrop.IsLocked);
 	}
 
 	[Fact]
