@@ -141,10 +141,12 @@ public class MusicManager : BaseBehavior {
 			// play track immediately
 			currentTrack = t;
 			currentSource.clip = t.clip;
-			// Converts the delay from seconds to samples using the clip's sample rate; 0.5 s at
-			// 44100 Hz gives 22050. The channel's volume and any pending fade are left as they
-			// are.
-			currentSource.Play ((ulong)(delay * t.clip.frequency));
+			// The track plays at masterVolume, and a fade still running on the channel ends.
+			currentSource.volume = masterVolume;
+			currentlyFading = false;
+			// Play counts the delay in samples at 44100 Hz, whatever the clip's own rate, so 0.5 s
+			// gives 22050.
+			currentSource.Play ((ulong)(delay * 44100));
 		}
 	}
 	
@@ -163,7 +165,7 @@ public class MusicManager : BaseBehavior {
 			currentTargetVolume = masterVolume;
 			currentlyFading = true;
 			
-			currentSource.Play ((ulong)(delay * t.clip.frequency));
+			currentSource.Play ((ulong)(delay * 44100));
 		}
 	}
 	
@@ -204,7 +206,7 @@ public class MusicManager : BaseBehavior {
 			currentTargetVolume = masterVolume;
 			currentlyFading = true;
 			
-			currentSource.Play ((ulong)(delay * t.clip.frequency));
+			currentSource.Play ((ulong)(delay * 44100));
 		}
 	}
 	

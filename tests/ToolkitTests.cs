@@ -67,6 +67,12 @@ public class ToolkitTests {
 		Assert.False(Scene.Channel(1).isPlaying);
 		Assert.Equal(string.Empty, music.currentTrackName);
 		music.PlayTrack("B", 0.5f);
+		Assert.Equal(0.3f, Scene.Channel(1).volume);
+		music.FadeOut(1);
+		Player.Wait(0.5f);
+		music.PlayTrack("A");
+		Player.Wait(1);
+		Assert.Equal(0.3f, Scene.Channel(1).volume);
 		music.Stop();
 		Assert.False(Scene.Channel(1).isPlaying);
 	}
