@@ -49,7 +49,7 @@ public class AudioClipManager : BaseBehavior {
 		return null;
 	}
 	
-	public AudioSource Play(Vector3 location) {
+	public AudioSource Play(string name, Vector3 location) {
 		AudioClipCatalogEntry entry = GetClipSettings (name);
 		if (entry != null) {
 			return Play(entry.clip, entry.volume, entry.pitch, location, entry.attachToCamera);
@@ -58,7 +58,7 @@ public class AudioClipManager : BaseBehavior {
 		return null;
 	}
 	
-	public AudioSource Play(Vector3 location, bool attachToCamera) {
+	public AudioSource Play(string name, Vector3 location, bool attachToCamera) {
 		AudioClipCatalogEntry entry = GetClipSettings (name);
 		if (entry != null) {
 			return Play(entry.clip, entry.volume, entry.pitch, location, attachToCamera);

@@ -97,6 +97,8 @@ public class ToolkitTests {
 		Assert.Equal(0.5f, ding.volume);
 		Assert.Equal(new Vector3(1, 2, 3), ding.transform.position);
 		Assert.True(ding.transform.parent == sounds.transform);
+		Assert.Equal(new Vector3(4, 5, 6), sounds.Play("Ding", new Vector3(4, 5, 6)).transform.position);
+		Assert.True(sounds.Play("Ding", Vector3.zero, true).transform.parent == camera.transform);
 		AudioSource fast = sounds.Play("Ding", 0.8f, 2f, Vector3.zero, true);
 		Assert.Equal(0.8f, fast.volume);
 		Assert.True(fast.transform.parent == camera.transform);
