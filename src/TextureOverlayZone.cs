@@ -8,8 +8,10 @@ public class TextureOverlayZone : BaseBehavior {
 	private float targetAlpha = 1.0f;
 	private float currentAlpha;
 	public float fadeDuration = 1.0f;
+	private Color[] originalPixels;
 	
 	void Awake () {
+		originalPixels = overlayTexture.GetPixels();
 	}
 	
 	// Use this for initialization
@@ -22,7 +24,7 @@ public class TextureOverlayZone : BaseBehavior {
 			currentAlpha = Mathf.MoveTowards(currentAlpha, targetAlpha, localDeltaTime / fadeDuration);
 			Color[] pix = overlayTexture.GetPixels();
 			for (int i = 0; i < pix.Length; i++) {
-				pix[i].a = currentAlpha;
+				pix[i].a = originalPixels[i].a * currentAlpha;
 			}
 			overlayTexture.SetPixels(pix);
 			overlayTexture.Apply();

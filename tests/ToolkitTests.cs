@@ -220,11 +220,13 @@ public class ToolkitTests {
 	public void TextureOverlayZoneFadesItsOverlayAsATriggerEntersAndLeaves() {
 		Engine.Reset();
 		GameObject visitor = null;
+		TextureOverlayZone overlay = null;
 		Engine.Build(() => {
 			GameObject zone = Scenes.Make("Zone");
 			zone.AddComponent<Collider>().isTrigger = true;
-			TextureOverlayZone overlay = zone.AddComponent<TextureOverlayZone>();
+			overlay = zone.AddComponent<TextureOverlayZone>();
 			overlay.overlayTexture = new Texture2D(2, 2);
+			overlay.overlayTexture.SetPixels(new[] { Color.white, new Color(1, 1, 1, 0.5f), Color.white, Color.white });
 			overlay.fadeDuration = 0.5f;
 			visitor = Scenes.Make("Visitor");
 			visitor.AddComponent<Collider>();
@@ -232,6 +234,7 @@ public class ToolkitTests {
 		});
 		Player.Wait(1);
 		Assert.Equal(1, GUI.drawn[0].a);
+		Assert.Equal(0.5f, overlay.overlayTexture.GetPixels()[1].a);
 		visitor.transform.position = new Vector3(5, 0, 0);
 		Player.Wait(1);
 		Assert.Equal(0, GUI.drawn[0].a);
