@@ -17,6 +17,8 @@ public class Tweaker : BaseBehavior {
 	#region Attributes
 	
 	private Quaternion targetRotation = Quaternion.identity;
+	private Transform body;
+	private Quaternion bodyRotation;
 	#endregion
 
 	#region Lifecycle
@@ -24,13 +26,14 @@ public class Tweaker : BaseBehavior {
 	// Use this for initialization
 	private void Start () {
 		
-		Transform body = transform.FindChild("Body");
+		body = transform.FindChild("Body");
 		Transform stone = body.FindChild("Stone");
 		
 		if (addSymmetricRotation) {
 			int sectorRotations = UnityEngine.Random.Range(0, 6);
 			body.transform.rotation = UnityEngine.Quaternion.Euler(270, sectorRotations*60, 0);
 		}
+		bodyRotation = body.localRotation;
 		
 		TweakRotationNow();
 		transform.localScale = new Vector3(
@@ -55,12 +58,12 @@ public class Tweaker : BaseBehavior {
 	// Update is called once per frame
 	private void Update () {
 		
-		float rotationDistance = Quaternion.Angle(transform.rotation, targetRotation);
+		float rotationDistance = Quaternion.Angle(body.localRotation, targetRotation);
 		if (rotationDistance > 0.01f) {
-			transform.rotation = Quaternion.Slerp(transform.rotation, targetRotation, localDeltaTime * rotationSpeed);
+			body.localRotation = Quaternion.Slerp(body.localRotation, targetRotation, localDeltaTime * rotationSpeed);
 		}
 		else {
-			transform.rotation = targetRotation;
+			body.localRotation = targetRotation;
 		}
 	}
 	#endregion
@@ -77,10 +80,10 @@ public class Tweaker : BaseBehavior {
 	#region Worker Methods
 	
 	protected void TweakRotation (bool instant) {
-		targetRotation = Quaternion.Euler(0, UnityEngine.Random.Range(-angleFudge, angleFudge), 0);
+		targetRotation = Quaternion.Euler(0, UnityEngine.Random.Range(-angleFudge, angleFudge), 0) * bodyRotation;
 		
 		if (instant) {
-			transform.rotation = targetRotation;
+			body.localRotation = targetRotation;
 		}
 	}
 	#endregion

@@ -84,9 +84,10 @@ public class GameTests {
 		Assert.False(tree.IsSelected);
 		Game.Do("click Cell(0,0)", "wait 2");
 		Assert.Null(Game.Board.SelectedTile);
-		Game.Do("click Cell(2,0)", "wait 2", "rightclick Cell(0,1)", "wait 2");
+		Game.Do("click Cell(2,0)", "wait 2", "rightclick Cell(0,1)", "wait 4");
 		Assert.Null(Game.Board.SelectedTile);
 		Assert.False(tree.IsSelected);
+		Assert.Equal(Quaternion.identity, tree.transform.rotation);
 	}
 
 	[Fact]

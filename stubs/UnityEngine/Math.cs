@@ -46,6 +46,7 @@ public struct Quaternion {
 	public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
 	public static readonly Quaternion identity = new Quaternion(0, 0, 0, 1);
+	public static Quaternion operator *(Quaternion a, Quaternion b) { return Multiply(a, b); }
 
 	static Quaternion Multiply(Quaternion a, Quaternion b) {
 		return new Quaternion(
