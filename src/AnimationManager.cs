@@ -63,6 +63,8 @@ public class AnimationManager : BaseBehavior {
 			animator = GetComponent<Animator>();
 			if (!animator) {
 				Debug.LogWarning ("AnimationManager: no Animator component assigned or located.");
+				enabled = false;
+				return;
 			}
 		}
 		lastState = new AnimatorStateInfo[animator.layerCount];
@@ -227,8 +229,8 @@ public class AnimationManager : BaseBehavior {
 		animator.SetBool(which, false);
 	}
 
-	public void GetValue(string which) {
-		animator.GetFloat (which);
+	public float GetValue(string which) {
+		return animator.GetFloat (which);
 	}
 
 	public void SetValue(string which, float value) {
