@@ -155,19 +155,19 @@ public class AudioClipManager : BaseBehavior {
 	}
 		
 	public AudioSource Play(AudioClip clip, string name, float volume, float pitch, Vector3 location, bool attachToCamera) {
-		GameObject gameObject = new GameObject("Effect-"+name);
+		GameObject effect = new GameObject("Effect-"+name);
 		// When attached, the sound sits at the camera and follows it, and the location argument is
 		// ignored. Otherwise it stays at the location as a child of this manager, so destroying
 		// the manager destroys it too.
 		if (attachToCamera && Camera.main) {
-			gameObject.transform.position = Camera.main.transform.position;
-			gameObject.transform.parent = Camera.main.transform;
+			effect.transform.position = Camera.main.transform.position;
+			effect.transform.parent = Camera.main.transform;
 		} else {
-			gameObject.transform.position = location;
-			gameObject.transform.parent = transform;
+			effect.transform.position = location;
+			effect.transform.parent = transform;
 		} 
 
-		AudioSource source = gameObject.AddComponent<AudioSource>();
+		AudioSource source = effect.AddComponent<AudioSource>();
 		source.clip = clip;
 		source.pitch = pitch;
 		source.volume = volume;
@@ -175,7 +175,7 @@ public class AudioClipManager : BaseBehavior {
 
 		// Higher pitch plays faster, so the lifetime is length divided by pitch; a 3 s clip at
 		// pitch 1.5 is destroyed after 2 s.
-		Destroy (gameObject, clip.length / pitch);
+		Destroy (effect, clip.length / pitch);
 
 		return source;
 	}
