@@ -363,7 +363,7 @@ public class Board : BaseBehavior {
 		case 'C':
 		case 'D':
 		case 'E':
-			tileIndex = ((int)cellType - 60); //'A' maps to index 5
+			tileIndex = cellType - 60; //'A' maps to index 5
 			break;
 		case 'L':
 			//protected lock, not a tileType
