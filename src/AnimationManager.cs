@@ -94,7 +94,7 @@ public class AnimationManager : BaseBehavior {
 		for (int layer = 0; layer < animator.layerCount; layer++) {
 			
 			// To make life easier, since all state changes generate tag change notifications as well, just send
-			// the custom AnimatiorStateChanged notification method.
+			// the custom OnNewAnimatorState notification method.
 			if (notifyOnAllStateChanges && !lastState[layer].Equals (currentState[layer])) {
 				// With the default options, SendMessage logs an error if no component on this
 				// GameObject handles the message.
